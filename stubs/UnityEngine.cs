@@ -23,9 +23,7 @@ namespace UnityEngine
 
     public struct Color
     {
-        public float r, g, b, a;
-
-        public static readonly Color white = new Color { r = 1, g = 1, b = 1, a = 1 };
+        public static readonly Color white = new Color();
     }
 
     public class Texture : Object
@@ -144,7 +142,6 @@ namespace UnityEngine.Rendering
 {
     public enum ShadowCastingMode
     {
-        Off,
         On
     }
 }
