@@ -1,5 +1,4 @@
 // Stand-in for the game (RoR2) and its generated hook On.RoR2.SurvivorCatalog.Init. Bodies have no art.
-using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Rendering;
