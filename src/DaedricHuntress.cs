@@ -46,7 +46,7 @@ namespace DaedricHuntress
             var survivorDef = SurvivorCatalog.GetSurvivorDef(SurvivorIndex.Huntress);
 
             var go = survivorDef.bodyPrefab;
-            var meshes = go.GetComponentsInChildren<Renderer>(true);
+            var renderers = go.GetComponentsInChildren<Renderer>(true);
             var skinController = go.GetComponentInChildren<ModelSkinController>();
             var root = skinController.gameObject;
 
@@ -92,19 +92,19 @@ namespace DaedricHuntress
                         defaultMaterial = daedricMat2,
                         defaultShadowCastingMode = ShadowCastingMode.On,
                         ignoreOverlays = false,
-                        renderer = meshes[1]
+                        renderer = renderers[1]
                     },
                     new CharacterModel.RendererInfo {
                         defaultMaterial = daedricMat,
                         defaultShadowCastingMode = ShadowCastingMode.On,
                         ignoreOverlays = false,
-                        renderer = meshes[10]
+                        renderer = renderers[10]
                     },
                     new CharacterModel.RendererInfo {
                         defaultMaterial = MainAssetBundle.LoadAsset<Material>("InvMat"),
                         defaultShadowCastingMode = ShadowCastingMode.On,
                         ignoreOverlays = true,
-                        renderer = meshes[0]
+                        renderer = renderers[0]
                     }
                 },
                 MeshReplacements = new SkinDef.MeshReplacement[] {
@@ -112,11 +112,11 @@ namespace DaedricHuntress
                          // The mesh replacements are shared by both renderer layouts, because only
                          // RendererInfos is swapped when the scarf is off.
                          mesh = MainAssetBundle.LoadAsset<Mesh>("DaedricBow"),
-                         renderer = meshes[1]
+                         renderer = renderers[1]
                     },
                     new SkinDef.MeshReplacement {
                          mesh = MainAssetBundle.LoadAsset<Mesh>("DaedricMesh"),
-                         renderer = meshes[10]
+                         renderer = renderers[10]
                     }
                 },
                 ProjectileGhostReplacements = new SkinDef.ProjectileGhostReplacement[0],
@@ -131,31 +131,31 @@ namespace DaedricHuntress
                         defaultMaterial = daedricMat2,
                         defaultShadowCastingMode = ShadowCastingMode.On,
                         ignoreOverlays = false,
-                        renderer = meshes[1]
+                        renderer = renderers[1]
                     },
                     new CharacterModel.RendererInfo {
                         defaultMaterial = daedricMat,
                         defaultShadowCastingMode = ShadowCastingMode.On,
                         ignoreOverlays = false,
-                        renderer = meshes[10]
+                        renderer = renderers[10]
                     },
                     new CharacterModel.RendererInfo {
                         defaultMaterial = MainAssetBundle.LoadAsset<Material>("InvMat"),
                         defaultShadowCastingMode = ShadowCastingMode.On,
                         ignoreOverlays = true,
-                        renderer = meshes[0]
+                        renderer = renderers[0]
                     },
                     new CharacterModel.RendererInfo {
                         defaultMaterial = MainAssetBundle.LoadAsset<Material>("InvMat"),
                         defaultShadowCastingMode = ShadowCastingMode.On,
                         ignoreOverlays = true,
-                        renderer = meshes[11]
+                        renderer = renderers[11]
                     }
                 }
             };
             // The scarf setting is read once, when the skin is built; changing it later has no
             // effect until the catalog initialises again. When off, the fourth entry also hides
-            // meshes[11] behind the InvMat material.
+            // renderers[11] behind the InvMat material.
             if (!Scarf.Value)
                 skindefinfo.RendererInfos = skindefinfo2.RendererInfos;
             // The new skin is appended after the existing ones, so skins[0] remains the default
