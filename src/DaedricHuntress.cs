@@ -64,15 +64,15 @@ namespace DaedricHuntress
             daedricMat.SetTexture("_NormalTex", MainAssetBundle.LoadAsset<Material>("DaedricMat").GetTexture("_BumpMap"));
 
             // This is the same game shader copy, filled from DaedricBowMat for the bow.
-            Material daedricMat2 = UnityEngine.Object.Instantiate<Material>(Resources.Load<GameObject>("Prefabs/CharacterBodies/CommandoBody").GetComponentInChildren<CharacterModel>().baseRendererInfos[0].defaultMaterial);
+            Material daedricBowMat = UnityEngine.Object.Instantiate<Material>(Resources.Load<GameObject>("Prefabs/CharacterBodies/CommandoBody").GetComponentInChildren<CharacterModel>().baseRendererInfos[0].defaultMaterial);
 
-            daedricMat2.SetColor("_Color", Color.white);
-            daedricMat2.SetTexture("_MainTex", MainAssetBundle.LoadAsset<Material>("DaedricBowMat").GetTexture("_MainTex"));
-            daedricMat2.SetColor("_EmColor", Color.white);
-            daedricMat2.SetFloat("_EmPower", 0);
-            daedricMat2.SetTexture("_EmTex", MainAssetBundle.LoadAsset<Material>("DaedricBowMat").GetTexture("_EmissionMap"));
-            daedricMat2.SetFloat("_NormalStrength", 1);
-            daedricMat2.SetTexture("_NormalTex", MainAssetBundle.LoadAsset<Material>("DaedricBowMat").GetTexture("_BumpMap"));
+            daedricBowMat.SetColor("_Color", Color.white);
+            daedricBowMat.SetTexture("_MainTex", MainAssetBundle.LoadAsset<Material>("DaedricBowMat").GetTexture("_MainTex"));
+            daedricBowMat.SetColor("_EmColor", Color.white);
+            daedricBowMat.SetFloat("_EmPower", 0);
+            daedricBowMat.SetTexture("_EmTex", MainAssetBundle.LoadAsset<Material>("DaedricBowMat").GetTexture("_EmissionMap"));
+            daedricBowMat.SetFloat("_NormalStrength", 1);
+            daedricBowMat.SetTexture("_NormalTex", MainAssetBundle.LoadAsset<Material>("DaedricBowMat").GetTexture("_BumpMap"));
 
             // Basing the skin on skins[0] means any renderer not listed here keeps the default
             // skin's look.
@@ -89,7 +89,7 @@ namespace DaedricHuntress
                         // The renderer indices 0, 1, 10 and 11 depend on the child order of the
                         // Huntress body prefab, including inactive children. Here 1 carries the
                         // bow and 10 the body, matching the mesh replacements below.
-                        defaultMaterial = daedricMat2,
+                        defaultMaterial = daedricBowMat,
                         defaultShadowCastingMode = ShadowCastingMode.On,
                         ignoreOverlays = false,
                         renderer = renderers[1]
@@ -128,7 +128,7 @@ namespace DaedricHuntress
             LoadoutAPI.SkinDefInfo skindefinfo2 = new LoadoutAPI.SkinDefInfo {
                 RendererInfos = new CharacterModel.RendererInfo[] {
                     new CharacterModel.RendererInfo {
-                        defaultMaterial = daedricMat2,
+                        defaultMaterial = daedricBowMat,
                         defaultShadowCastingMode = ShadowCastingMode.On,
                         ignoreOverlays = false,
                         renderer = renderers[1]
