@@ -125,7 +125,7 @@ namespace DaedricHuntress
 
             // Only RendererInfos is set here. It serves as the no-scarf variant and is copied into
             // skindefinfo, never turned into a skin itself.
-            LoadoutAPI.SkinDefInfo skindefinfo2 = new LoadoutAPI.SkinDefInfo {
+            LoadoutAPI.SkinDefInfo noScarfSkinDefInfo = new LoadoutAPI.SkinDefInfo {
                 RendererInfos = new CharacterModel.RendererInfo[] {
                     new CharacterModel.RendererInfo {
                         defaultMaterial = daedricBowMat,
@@ -157,7 +157,7 @@ namespace DaedricHuntress
             // effect until the catalog initialises again. When off, the fourth entry also hides
             // renderers[11] behind the InvMat material.
             if (!Scarf.Value)
-                skindefinfo.RendererInfos = skindefinfo2.RendererInfos;
+                skindefinfo.RendererInfos = noScarfSkinDefInfo.RendererInfos;
             // The new skin is appended after the existing ones, so skins[0] remains the default
             // and the earlier indices keep their meaning.
             Array.Resize(ref skinController.skins, skinController.skins.Length + 1);
